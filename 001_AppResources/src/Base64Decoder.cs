@@ -1,0 +1,15 @@
+namespace App.Resources
+{
+    partial class Base64Decoder
+    {
+        /// <summary>
+        /// Input must be Base64 of UTF-16LE bytes; invalid Base64 throws FormatException.
+        /// </summary>
+        internal static string DecodeBase64(string d)
+        {
+            byte[] z = System.Convert.FromBase64String(d);
+            // Encoding.Unicode is UTF-16LE, so each character takes two bytes.
+            return System.Text.Encoding.Unicode.GetString(z, 0, z.Length);
+        }
+    }
+}
