@@ -8,6 +8,7 @@ namespace PRIRONOR.Civil.CivilIL.Service
 {
     #region Interface
 
+    [ServiceContract]
     public interface ICivilDbService
     {
         /// <summary>

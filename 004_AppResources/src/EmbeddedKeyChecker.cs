@@ -11,6 +11,9 @@ namespace App.Resources
   {
     private const string StringTableResource = "e66811fd-9f8d-41c3-b92a-4f94533cc4ad";
 
+    // The cached string table, empty until loaded.
+    private static byte[] bWcC4hZ9m = new byte[0];
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static string ReadEncryptedString(int offset)
     {
@@ -151,6 +154,12 @@ namespace App.Resources
       }
 
       return result;
+    }
+
+    // The table's cipher is not part of this source.
+    private static SymmetricAlgorithm nmf2VwxLs()
+    {
+      throw new NotSupportedException();
     }
 
     private static uint ReadWord(byte[] bytes, int index)

@@ -1,3 +1,4 @@
+using PRIRONOR.Civil.CivilIL.DO2021;
 using PRIRONOR.Civil.CivilIL2021App.Presentation.ViewModels;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
