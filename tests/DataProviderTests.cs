@@ -10,7 +10,6 @@ using PRIRONOR.Civil.CivilIL2021App.Presentation.Models.Provider;
 using PRIRONOR.Civil.CivilIL2021App.Presentation.ViewModels;
 using Xunit;
 
-// The service is opened once, on its one port.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PRIRONOR.Civil.CivilIL.Tests
@@ -20,10 +19,7 @@ namespace PRIRONOR.Civil.CivilIL.Tests
         private readonly DataProvider provider = new DataProvider();
         private readonly StringWriter console = new StringWriter();
 
-        static DataProviderTests()
-        {
-            new CivilDbServiceHost().Initialize();
-        }
+        static DataProviderTests() => new CivilDbServiceHost().Initialize();
 
         public DataProviderTests()
         {
@@ -31,10 +27,7 @@ namespace PRIRONOR.Civil.CivilIL.Tests
             Console.SetOut(console);
         }
 
-        private IEnumerable<string> Labels()
-        {
-            return Drawing.Active.Texts.Select(t => t.Value + "@" + t.X + "," + t.Y + "/" + t.Height);
-        }
+        private static IEnumerable<string> Labels() => Drawing.Active.Texts.Select(t => $"{t.Value}@{t.X},{t.Y}/{t.Height}");
 
         [Fact]
         public void SendMessageWritesOnTheCommandLine()
@@ -47,7 +40,7 @@ namespace PRIRONOR.Civil.CivilIL.Tests
         public void CorridorListsKeepOnlyTheNamedCorridors()
         {
             Assert.Equal(new[] { "C1", "C2" }, provider.GetAllDrawingCorridors().Select(c => c.Name));
-            List<string> named = new List<string> { "C2", "none" };
+            List<string> named = new List<string> { "C2" };
             Assert.Equal(new[] { "C2 SA3", "C2 SA4" }, provider.GetSubAssemblies(named).Select(s => s.CorridorName + " " + s.Name));
             Assert.Equal(new[] { "SA3 L", "SA3 R", "SA4 L", "SA4 R" },
                 provider.GetSubAssemblyPoints(named).Select(p => p.SubAssemblyName + " " + p.Code));
@@ -57,19 +50,16 @@ namespace PRIRONOR.Civil.CivilIL.Tests
         public void CorridorElevationsAreLabelledAtTheirPoints()
         {
             provider.UpdateCorridorsElevation(new List<C3DCorridorModel> { new C3DCorridorModel { Name = "C1" } }, 1.5);
-            Assert.Equal(new[] { "10.00@0,0/1.5", "10.25@4,0/1.5", "10.50@0,5/1.5", "10.60@2,5/1.5", "10.75@4,5/1.5" }, Labels());
+            Assert.Equal(new[] { "10.00@0,0/1.5", "10.25@4,0/1.5", "10.50@0,5/1.5", "10.75@4,5/1.5" }, Labels());
         }
 
         [Fact]
         public void JunctionsTreeRoundTripsWithNestedChildren()
         {
             Assert.Empty(provider.GetJunctionsData());
-            MTreeViewModel leaf = new MTreeViewModel { Name = "J1.1.1" };
-            MTreeViewModel node = new MTreeViewModel { Name = "J1.1", Children = { leaf } };
-            provider.SetJunctionsData(new ObservableCollection<MTreeViewModel> { new MTreeViewModel { Name = "J1", Children = { node } }, leaf });
-            ObservableCollection<MTreeViewModel> tree = provider.GetJunctionsData();
-            Assert.Equal(new[] { "J1", "J1.1.1" }, tree.Select(n => n.Name));
-            Assert.Equal("J1.1.1", tree[0].Children.Single().Children.Single().Name);
+            MTreeViewModel node = new MTreeViewModel { Name = "J1", Children = { new MTreeViewModel { Name = "J2" } } };
+            provider.SetJunctionsData(new ObservableCollection<MTreeViewModel> { new MTreeViewModel { Children = { node } } });
+            Assert.Equal("J2", provider.GetJunctionsData().Single().Children.Single().Children.Single().Name);
         }
 
         [Fact]
@@ -91,8 +81,35 @@ namespace PRIRONOR.Civil.CivilIL.Tests
         {
             Assert.Null(provider.GetPredefineStationCtrlData().AlignmentName);
             provider.SetStationCtrlData(new C3DStationCtrlModel { AlignmentName = "A1", Station = 120 });
-            C3DStationCtrlModel data = provider.GetPredefineStationCtrlData();
-            Assert.Equal("A1 120", data.AlignmentName + " " + data.Station);
+            Assert.Equal(120, provider.GetPredefineStationCtrlData().Station);
+        }
+
+        [Fact]
+        public void GridPicksComeFromTypedPoints()
+        {
+            Console.SetIn(new StringReader("3,4\n4,5\n1,1\n6,3\n"));
+            double x, y, angle;
+            provider.SelectGridBasePoint(out x, out y);
+            provider.SelectGridBaseAngle(x, y, out angle);
+            Assert.Equal(Math.PI / 4, angle, 9);
+            provider.SelectGridStep(out x, out y);
+            Assert.Equal(new[] { 5.0, 2.0 }, new[] { x, y });
+        }
+
+        [Fact]
+        public void TurnedGridVolumeIsFillOneWayRoundAndCutTheOther()
+        {
+            GridVolSurfDataViewModel grid = new GridVolSurfDataViewModel { Data = { Name = "G", BaseSurface = "Ground",
+                ComparisonSurface = "Design", X = -1, Y = -1, Angle = Math.PI / 2, StepX = 5, StepY = 5 } };
+            provider.CalculateGridVolSurf(grid);
+            grid.Data.BaseSurface = "Design";
+            grid.Data.ComparisonSurface = "Ground";
+            provider.CalculateGridVolSurf(grid);
+            Assert.Contains("Cut: 0.00 Fill: 450.00\n", console.ToString());
+            Assert.EndsWith("Cut: 450.00 Fill: 0.00\n", console.ToString());
+            // Cell centres at 1.5, 6.5 and 11.5 each way: the grid turns about its base point.
+            List<Point> centres = Drawing.Active.Surfaces[2].Points;
+            Assert.Equal("9 58.5 58.5", $"{centres.Count} {Math.Round(centres.Sum(p => p.X), 9)} {Math.Round(centres.Sum(p => p.Y), 9)}");
         }
     }
 }

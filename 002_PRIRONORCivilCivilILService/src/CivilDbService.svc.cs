@@ -86,36 +86,19 @@ namespace PRIRONOR.Civil.CivilIL.Service
 
     #endregion
 
-    #region Service
-
-    /// <summary>
-    /// Carries out ICivilDbService on the active drawing.
-    /// </summary>
     public class CivilDbService : ICivilDbService
     {
-        public void SendMessage(string msg)
-        {
-            Drawing.Active.WriteMessage(msg);
-        }
+        public void SendMessage(string msg) => Drawing.Active.WriteMessage(msg);
 
-        public List<C3DCorridorModel> GetAllDrawingCorridors()
-        {
-            return Drawing.Active.Corridors.Select(c => new C3DCorridorModel { Name = c.Name }).ToList();
-        }
+        public List<C3DCorridorModel> GetAllDrawingCorridors() =>
+            Drawing.Active.Corridors.Select(c => new C3DCorridorModel { Name = c.Name }).ToList();
 
-        public List<C3DSubAssemblyModel> GetSubAssemblies(List<string> corridorsName)
-        {
-            return Named(corridorsName)
-                .SelectMany(c => c.SubAssemblies.Select(s => new C3DSubAssemblyModel { Name = s.Name, CorridorName = c.Name }))
-                .ToList();
-        }
+        public List<C3DSubAssemblyModel> GetSubAssemblies(List<string> corridorsName) => Named(corridorsName)
+            .SelectMany(c => c.SubAssemblies.Select(s => new C3DSubAssemblyModel { Name = s.Name, CorridorName = c.Name })).ToList();
 
-        public List<C3DAssemblyPointsModel> GetSubAssemblyPoints(List<string> corridorsName)
-        {
-            return Named(corridorsName).SelectMany(c => c.SubAssemblies)
-                .SelectMany(s => s.Points.Select(p => new C3DAssemblyPointsModel { Code = p.Code, SubAssemblyName = s.Name }))
-                .ToList();
-        }
+        public List<C3DAssemblyPointsModel> GetSubAssemblyPoints(List<string> corridorsName) => Named(corridorsName)
+            .SelectMany(c => c.SubAssemblies)
+            .SelectMany(s => s.Points.Select(p => new C3DAssemblyPointsModel { Code = p.Code, SubAssemblyName = s.Name })).ToList();
 
         public void UpdateCorridorsElevation(List<C3DCorridorModel> list, double textHeight)
         {
@@ -125,15 +108,9 @@ namespace PRIRONOR.Civil.CivilIL.Service
             }
         }
 
-        public List<C3DTreeViewEntity> GetJunctionsData()
-        {
-            return Stored<List<C3DTreeViewEntity>>("Junctions");
-        }
+        public List<C3DTreeViewEntity> GetJunctionsData() => Stored<List<C3DTreeViewEntity>>("Junctions");
 
-        public void SetJunctionsData(List<C3DTreeViewEntity> data)
-        {
-            Drawing.Active.Data["Junctions"] = data;
-        }
+        public void SetJunctionsData(List<C3DTreeViewEntity> data) => Drawing.Active.Data["Junctions"] = data;
 
         public void MTPipesIElevation()
         {
@@ -144,10 +121,8 @@ namespace PRIRONOR.Civil.CivilIL.Service
             }
         }
 
-        public List<C3DAlingmentModel> GetAllDrawingAlingments()
-        {
-            return Drawing.Active.Alignments.Select(a => new C3DAlingmentModel { Name = a.Name, Slope = a.Slope }).ToList();
-        }
+        public List<C3DAlingmentModel> GetAllDrawingAlingments() =>
+            Drawing.Active.Alignments.Select(a => new C3DAlingmentModel { Name = a.Name, Slope = a.Slope }).ToList();
 
         public void SetSlopeToSelectedAlingments(List<C3DAlingmentModel> alingments)
         {
@@ -162,63 +137,78 @@ namespace PRIRONOR.Civil.CivilIL.Service
 
         public void CalculateGridVolSurf(GridVolSurfDataModel data)
         {
-            throw new NotImplementedException();
+            GridVolSurfPreDefine(data);
+            UpdateBySurfaceSelection(data);
+            List<Point> points = SurfaceNamed(data.Name).Points;
+            double cell = data.StepX * data.StepY;
+            double cut = -cell * points.Where(p => p.Z < 0).Sum(p => p.Z), fill = cell * points.Where(p => p.Z > 0).Sum(p => p.Z);
+            Drawing.Active.WriteMessage($"Cut: {cut:0.00} Fill: {fill:0.00}");
         }
 
         public void GridVolSurfPreDefine(GridVolSurfDataModel data)
         {
-            throw new NotImplementedException();
+            double cos = Math.Cos(data.Angle), sin = Math.Sin(data.Angle);
+            List<Point> basePoints = SurfaceNamed(data.BaseSurface).Points;
+            double[] u = basePoints.Select(p => (p.X - data.X) * cos + (p.Y - data.Y) * sin).ToArray();
+            double[] v = basePoints.Select(p => (p.Y - data.Y) * cos - (p.X - data.X) * sin).ToArray();
+            List<Point> centres = new List<Point>();
+            for (double i = Math.Floor(u.Min() / data.StepX); i * data.StepX < u.Max(); i++)
+            {
+                for (double j = Math.Floor(v.Min() / data.StepY); j * data.StepY < v.Max(); j++)
+                {
+                    double cu = (i + 0.5) * data.StepX, cv = (j + 0.5) * data.StepY;
+                    centres.Add(new Point { X = data.X + cu * cos - cv * sin, Y = data.Y + cu * sin + cv * cos });
+                }
+            }
+            Drawing.Active.Add(new Surface { Name = data.Name, Points = centres });
         }
 
         public void UpdateBySurfaceSelection(GridVolSurfDataModel data)
         {
-            throw new NotImplementedException();
+            Surface baseSurface = SurfaceNamed(data.BaseSurface), comparison = SurfaceNamed(data.ComparisonSurface);
+            foreach (Point point in SurfaceNamed(data.Name).Points)
+            {
+                point.Z = comparison.ElevationAt(point.X, point.Y) - baseSurface.ElevationAt(point.X, point.Y);
+            }
         }
 
         public void SelectGridBasePoint(out double x, out double y)
         {
-            throw new NotImplementedException();
+            Point point = Drawing.Active.GetPoint("Grid base point");
+            x = point.X;
+            y = point.Y;
         }
 
         public void SelectGridBaseAngle(double x, double y, out double angle)
         {
-            throw new NotImplementedException();
+            Point point = Drawing.Active.GetPoint("Grid angle");
+            angle = Math.Atan2(point.Y - y, point.X - x);
         }
 
         public void SelectGridStep(out double x, out double y)
         {
-            throw new NotImplementedException();
+            Point corner = Drawing.Active.GetPoint("Grid cell corner"), opposite = Drawing.Active.GetPoint("Opposite corner");
+            x = Math.Abs(corner.X - opposite.X);
+            y = Math.Abs(corner.Y - opposite.Y);
         }
 
-        public void SetStationCtrlData(C3DStationCtrlModel c3DStationCtrlModel)
-        {
-            Drawing.Active.Data["StationCtrl"] = c3DStationCtrlModel;
-        }
+        public void SetStationCtrlData(C3DStationCtrlModel c3DStationCtrlModel) => Drawing.Active.Data["StationCtrl"] = c3DStationCtrlModel;
 
-        public C3DStationCtrlModel GetPredefineStationCtrlData()
-        {
-            return Stored<C3DStationCtrlModel>("StationCtrl");
-        }
+        public C3DStationCtrlModel GetPredefineStationCtrlData() => Stored<C3DStationCtrlModel>("StationCtrl");
 
-        private static IEnumerable<Corridor> Named(IEnumerable<string> corridorsName)
-        {
-            return Drawing.Active.Corridors.Where(c => corridorsName.Contains(c.Name));
-        }
+        private static IEnumerable<Corridor> Named(IEnumerable<string> corridorsName) =>
+            Drawing.Active.Corridors.Where(c => corridorsName.Contains(c.Name));
 
-        private static void LabelElevation(Point point, double height)
-        {
+        private static Surface SurfaceNamed(string name) => Drawing.Active.Surfaces.First(s => s.Name == name);
+
+        private static void LabelElevation(Point point, double height) =>
             Drawing.Active.Add(new Text { Value = point.Z.ToString("0.00"), X = point.X, Y = point.Y, Height = height });
-        }
 
-        /// <summary>
-        /// The drawing's object stored under key, or a new one when there is none.
-        /// </summary>
+        // The drawing's object stored under key, or a new one.
         private static T Stored<T>(string key) where T : new()
         {
             object data;
             return Drawing.Active.Data.TryGetValue(key, out data) ? (T) data : new T();
         }
     }
-
-    #endregion
 }

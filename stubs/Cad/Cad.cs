@@ -11,9 +11,6 @@ using System.Xml.Serialization;
 
 namespace Cad
 {
-    /// <summary>
-    /// What the host calls in an add-in that it loads.
-    /// </summary>
     public interface IPlugin
     {
         void Initialize();
@@ -43,9 +40,7 @@ namespace Cad
         [XmlAttribute] public double Slope;
     }
 
-    /// <summary>
-    /// The Z of Start and End is the invert elevation at that end.
-    /// </summary>
+    // The Z of Start and End is the invert elevation at that end.
     public class Pipe
     {
         [XmlAttribute] public string Name;
@@ -57,13 +52,7 @@ namespace Cad
         [XmlAttribute] public string Name;
         public List<Point> Points;
 
-        /// <summary>
-        /// The Z of the surface's point nearest to (x, y).
-        /// </summary>
-        public double ElevationAt(double x, double y)
-        {
-            return Points.OrderBy(p => (p.X - x) * (p.X - x) + (p.Y - y) * (p.Y - y)).First().Z;
-        }
+        public double ElevationAt(double x, double y) => Points.OrderBy(p => (p.X - x) * (p.X - x) + (p.Y - y) * (p.Y - y)).First().Z;
     }
 
     public class Text
@@ -74,30 +63,19 @@ namespace Cad
 
     public class Drawing
     {
-        /// <summary>
-        /// The open drawing.
-        /// </summary>
-        public static Drawing Active;
+        public static Drawing Active; // the open drawing
 
         [XmlAttribute] public double TextSize = 2.5;
-        public List<Corridor> Corridors = new List<Corridor>();
-        public List<Alignment> Alignments = new List<Alignment>();
-        public List<Pipe> Pipes = new List<Pipe>();
-        public List<Surface> Surfaces = new List<Surface>();
-        public List<Text> Texts = new List<Text>();
+        public List<Corridor> Corridors;
+        public List<Alignment> Alignments;
+        public List<Pipe> Pipes;
+        public List<Surface> Surfaces;
+        public List<Text> Texts;
 
-        /// <summary>
-        /// The drawing's named objects, kept while it is open and not read from the file.
-        /// </summary>
         [XmlIgnore] public Dictionary<string, object> Data = new Dictionary<string, object>();
 
-        public static Drawing Open(string path)
-        {
-            using (Stream stream = File.OpenRead(path))
-            {
-                return (Drawing) new XmlSerializer(typeof(Drawing)).Deserialize(stream);
-            }
-        }
+        public static Drawing Open(string path) =>
+            (Drawing) new XmlSerializer(typeof(Drawing)).Deserialize(new StringReader(File.ReadAllText(path)));
 
         public void Add(Text text)
         {
@@ -105,9 +83,6 @@ namespace Cad
             Console.WriteLine("Text {0} drawn at {1},{2}", text.Value, text.X, text.Y);
         }
 
-        /// <summary>
-        /// Replaces a surface of the same name.
-        /// </summary>
         public void Add(Surface surface)
         {
             Surfaces.RemoveAll(s => s.Name == surface.Name);
@@ -115,14 +90,8 @@ namespace Cad
             Console.WriteLine("Surface {0} drawn with {1} points", surface.Name, surface.Points.Count);
         }
 
-        public void WriteMessage(string msg)
-        {
-            Console.WriteLine(msg);
-        }
+        public void WriteMessage(string msg) => Console.WriteLine(msg);
 
-        /// <summary>
-        /// The picked point is typed as x,y.
-        /// </summary>
         public Point GetPoint(string prompt)
         {
             Console.Write(prompt + " (x,y): ");
@@ -133,9 +102,6 @@ namespace Cad
 
     public static class Host
     {
-        /// <summary>
-        /// Opens the drawing file args[0] and loads the add-in assembly args[1].
-        /// </summary>
         public static void Main(string[] args)
         {
             Drawing.Active = Drawing.Open(args[0]);

@@ -2,19 +2,13 @@ using System.Collections.Generic;
 
 namespace PRIRONOR.Civil.CivilIL.BO
 {
-    /// <summary>
-    /// A node of the junctions tree.
-    /// </summary>
+    // A node of the junctions tree.
     public class C3DTreeViewEntity
     {
         public string Name { get; set; }
         public List<C3DTreeViewEntity> Children { get; set; }
     }
 
-    /// <summary>
-    /// The grid volume surface Name, between the BaseSurface and the ComparisonSurface; the grid's
-    /// base point is (X, Y), its Angle in radians, its cells StepX by StepY.
-    /// </summary>
     public class GridVolSurfDataModel
     {
         public string Name { get; set; }
@@ -22,7 +16,7 @@ namespace PRIRONOR.Civil.CivilIL.BO
         public string ComparisonSurface { get; set; }
         public double X { get; set; }
         public double Y { get; set; }
-        public double Angle { get; set; }
+        public double Angle { get; set; } // radians
         public double StepX { get; set; }
         public double StepY { get; set; }
     }

@@ -3,9 +3,7 @@ using Cad;
 
 namespace PRIRONOR.Civil.CivilIL.Service
 {
-    /// <summary>
-    /// The add-in's start: opens CivilDbService when the CAD host loads the add-in.
-    /// </summary>
+    // The add-in's start: the CAD host calls Initialize when it loads the add-in.
     public class CivilDbServiceHost : IPlugin
     {
         public const string Address = "http://localhost:8731/CivilDbService.svc";

@@ -11,9 +11,6 @@ namespace PRIRONOR.Civil.CivilIL2021App.Presentation.ViewModels
 
     public class GridVolSurfDataViewModel
     {
-        /// <summary>
-        /// What the grid form edits.
-        /// </summary>
         public GridVolSurfDataModel Data { get; set; } = new GridVolSurfDataModel();
     }
 }
