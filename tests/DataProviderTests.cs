@@ -23,7 +23,7 @@ namespace PRIRONOR.Civil.CivilIL.Tests
 
         public DataProviderTests()
         {
-            Drawing.Active = Drawing.Open(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Cad/drawing.xml"));
+            Drawing.Active = Drawing.Open(Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "../../../../stubs/Cad/drawing.xml"));
             Console.SetOut(console);
         }
 
