@@ -151,10 +151,11 @@ namespace PRIRONOR.Civil.CivilIL.Service
             List<Point> basePoints = SurfaceNamed(data.BaseSurface).Points;
             double[] u = basePoints.Select(p => (p.X - data.X) * cos + (p.Y - data.Y) * sin).ToArray();
             double[] v = basePoints.Select(p => (p.Y - data.Y) * cos - (p.X - data.X) * sin).ToArray();
+            double uMax = u.Max(), vMax = v.Max();
             List<Point> centres = new List<Point>();
-            for (double i = Math.Floor(u.Min() / data.StepX); i * data.StepX < u.Max(); i++)
+            for (double i = Math.Floor(u.Min() / data.StepX); i * data.StepX < uMax; i++)
             {
-                for (double j = Math.Floor(v.Min() / data.StepY); j * data.StepY < v.Max(); j++)
+                for (double j = Math.Floor(v.Min() / data.StepY); j * data.StepY < vMax; j++)
                 {
                     double cu = (i + 0.5) * data.StepX, cv = (j + 0.5) * data.StepY;
                     centres.Add(new Point { X = data.X + cu * cos - cv * sin, Y = data.Y + cu * sin + cv * cos });

@@ -63,7 +63,7 @@ namespace Cad
 
     public class Drawing
     {
-        public static Drawing Active; // the open drawing
+        public static Drawing Active;
 
         [XmlAttribute] public double TextSize = 2.5;
         public List<Corridor> Corridors;
