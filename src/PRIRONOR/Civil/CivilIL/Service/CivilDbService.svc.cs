@@ -205,7 +205,6 @@ namespace PRIRONOR.Civil.CivilIL.Service
         private static void LabelElevation(Point point, double height) =>
             Drawing.Active.Add(new Text { Value = point.Z.ToString("0.00"), X = point.X, Y = point.Y, Height = height });
 
-        // The drawing's object stored under key, or a new one.
         private static T Stored<T>(string key) where T : new()
         {
             object data;
