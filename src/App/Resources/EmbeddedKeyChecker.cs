@@ -12,25 +12,25 @@ namespace App.Resources
     private const string StringTableResource = "e66811fd-9f8d-41c3-b92a-4f94533cc4ad";
 
     // The cached string table, empty until loaded.
-    private static byte[] bWcC4hZ9m = new byte[0];
+    private static byte[] stringTable = new byte[0];
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static string ReadEncryptedString(int offset)
     {
       // The table is loaded once and cached. Only the first call's offset decides whether the
       // resource is CBC-decrypted, because LoadStringTable runs that step only for -1.
-      if (bWcC4hZ9m.Length == 0)
+      if (stringTable.Length == 0)
       {
-        bWcC4hZ9m = LoadStringTable(offset);
+        stringTable = LoadStringTable(offset);
       }
 
       // Each entry is a little-endian 32-bit byte count followed by that many UTF-16 bytes.
-      int length = BitConverter.ToInt32(bWcC4hZ9m, offset);
+      int length = BitConverter.ToInt32(stringTable, offset);
       // A negative or out-of-range length makes the copy throw, and the entry reads as "".
       try
       {
         byte[] chars = new byte[length];
-        Array.Copy(bWcC4hZ9m, offset + 4, chars, 0, length);
+        Array.Copy(stringTable, offset + 4, chars, 0, length);
         return Encoding.Unicode.GetString(chars, 0, chars.Length);
       }
       catch
@@ -70,7 +70,7 @@ namespace App.Resources
       // With any other offset, the raw resource bytes go straight to block decoding.
       if (offset == -1)
       {
-        SymmetricAlgorithm algorithm = nmf2VwxLs();
+        SymmetricAlgorithm algorithm = CreateCipher();
         algorithm.Mode = CipherMode.CBC;
         ICryptoTransform decryptor = algorithm.CreateDecryptor(key, iv);
         MemoryStream output = new MemoryStream();
@@ -157,7 +157,7 @@ namespace App.Resources
     }
 
     // The table's cipher is not part of this source.
-    private static SymmetricAlgorithm nmf2VwxLs()
+    private static SymmetricAlgorithm CreateCipher()
     {
       throw new NotSupportedException();
     }
