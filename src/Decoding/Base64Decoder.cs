@@ -9,12 +9,12 @@ namespace Decoding
         /// <summary>
         /// Input must be valid Base64 of UTF-16LE bytes; null or malformed input throws.
         /// </summary>
-        internal static string DecodeBase64(string e)
+        internal static string DecodeBase64(string base64)
         {
-            byte[] m = Convert.FromBase64String(e);
+            byte[] bytes = Convert.FromBase64String(base64);
             // Encoding.Unicode reads bytes as UTF-16 little-endian; an empty input gives an empty
             // string.
-            return Encoding.Unicode.GetString(m, 0, m.Length);
+            return Encoding.Unicode.GetString(bytes, 0, bytes.Length);
         }
     }
 }

@@ -5,11 +5,11 @@ namespace App.Resources
         /// <summary>
         /// Input must be Base64 of UTF-16LE bytes; invalid Base64 throws FormatException.
         /// </summary>
-        internal static string DecodeBase64(string d)
+        internal static string DecodeBase64(string base64)
         {
-            byte[] z = System.Convert.FromBase64String(d);
+            byte[] bytes = System.Convert.FromBase64String(base64);
             // Encoding.Unicode is UTF-16LE, so each character takes two bytes.
-            return System.Text.Encoding.Unicode.GetString(z, 0, z.Length);
+            return System.Text.Encoding.Unicode.GetString(bytes, 0, bytes.Length);
         }
     }
 }
